@@ -59,8 +59,8 @@ namespace GALREVAN.Dictionary.Banks.Client
             // given.
             urlToCall += $"?page={page}&size={size}";
             
-            // Headers are rewritten on every call because the shared Client may have been set up
-            // for another application id.
+            // Headers are rewritten on every call because the Client of this call flow may have been
+            // set up for another application id.
             BuildHttpClient(applicationId);
 
             // The body is parsed whatever the HTTP status, so an error response that does not fit
@@ -261,8 +261,9 @@ namespace GALREVAN.Dictionary.Banks.Client
             Client.DefaultRequestHeaders.Remove("X-ApplicationId");
             Client.DefaultRequestHeaders.Add("X-ApplicationId", applicationId.ToString());
             // Cleared first so that a configuration with no key sends no Authorization header at
-            // all.
+            // all, and no X-PublicKey left from another application.
             Client.DefaultRequestHeaders.Remove("Authorization");
+            Client.DefaultRequestHeaders.Remove("X-PublicKey");
             
             if (!string.IsNullOrEmpty(settings.APIKey))
             {
@@ -276,9 +277,6 @@ namespace GALREVAN.Dictionary.Banks.Client
             }
             else if (!string.IsNullOrEmpty(settings.PublicKey))
             {
-                // X-PublicKey is removed only in this branch, so a value set on an earlier call
-                // stays when a later call takes another branch.
-                Client.DefaultRequestHeaders.Remove("X-PublicKey");
                 Client.DefaultRequestHeaders.Add("X-PublicKey", settings.PublicKey);
                 // The public key is sent as a bearer token as well as in its own header.
                 Client.DefaultRequestHeaders.Add("Authorization", "Bearer " + settings.PublicKey);

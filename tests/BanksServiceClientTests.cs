@@ -163,7 +163,7 @@ namespace GALREVAN.Dictionary.Banks.Client.Tests
 
         private class HeaderClient : BanksServiceClient
         {
-            public HeaderClient(BankServiceSettings settings) : base(new ConfigurationBuilder().Build(), settings)
+            public HeaderClient(IConfiguration configuration, BankServiceSettings settings) : base(configuration, settings)
             {
             }
 
@@ -179,17 +179,37 @@ namespace GALREVAN.Dictionary.Banks.Client.Tests
         [InlineData(null, "basic", "public", "basic", null)]
         [InlineData(null, null, "public", "Bearer public", "public")]
         [InlineData(null, null, null, null, null)]
-        public void BuildHttpClient_SendsOneAuthorizationByKeyOrderAndTheLatestApplicationId(string apiKey, string basicAuthKey, string publicKey, string authorization, string xPublicKey)
+        public void BuildHttpClient_SendsOneAuthorizationByKeyOrderAndOnlyTheLatestApplicationsHeaders(string apiKey, string basicAuthKey, string publicKey, string authorization, string xPublicKey)
         {
-            var client = new HeaderClient(new BankServiceSettings { APIKey = apiKey, BasicAuthKey = basicAuthKey, PublicKey = publicKey });
+            var earlierApplicationId = Guid.NewGuid();
+            var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { [earlierApplicationId + ":PublicKey"] = "earlier" }).Build();
+            var client = new HeaderClient(configuration, new BankServiceSettings { APIKey = apiKey, BasicAuthKey = basicAuthKey, PublicKey = publicKey });
 
-            client.Build(Guid.NewGuid());
+            client.Build(earlierApplicationId);
             var headers = client.Build(_applicationId);
 
             string Header(string name) => headers.TryGetValues(name, out var values) ? string.Join("|", values) : null;
             Assert.Equal(authorization, Header("Authorization"));
             Assert.Equal(xPublicKey, Header("X-PublicKey"));
             Assert.Equal(_applicationId.ToString(), Header("X-ApplicationId"));
+        }
+
+        [Fact]
+        public async Task BuildHttpClient_KeepsTheHeadersOfConcurrentCallsForOtherApplicationsApart()
+        {
+            var client = new HeaderClient(new ConfigurationBuilder().Build(), new BankServiceSettings());
+            using var bothBuilt = new Barrier(2);
+            Task<string> BuildAlongside(Guid applicationId) => Task.Run(() =>
+            {
+                var headers = client.Build(applicationId);
+                bothBuilt.SignalAndWait();
+                return string.Join("|", headers.GetValues("X-ApplicationId"));
+            });
+            var otherApplicationId = Guid.NewGuid();
+
+            var sent = await Task.WhenAll(BuildAlongside(_applicationId), BuildAlongside(otherApplicationId));
+
+            Assert.Equal(new[] { _applicationId.ToString(), otherApplicationId.ToString() }, sent);
         }
     }
 }

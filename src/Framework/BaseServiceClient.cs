@@ -1,5 +1,6 @@
 using GALREVAN.Framework.ServiceClient.Configs;
 using System.Net.Http;
+using System.Threading;
 
 namespace GALREVAN.Framework.ServiceClient
 {
@@ -9,17 +10,25 @@ namespace GALREVAN.Framework.ServiceClient
     public abstract class BaseServiceClient
     {
         /// <summary>
+        /// The handler shared by the HttpClients of this instance, so they reuse its connections.
+        /// </summary>
+        private readonly HttpMessageHandler _handler = new HttpClientHandler();
+        /// <summary>
+        /// One HttpClient per call flow, so concurrent calls do not share default request headers.
+        /// </summary>
+        private readonly AsyncLocal<HttpClient> _client = new AsyncLocal<HttpClient>();
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="BaseServiceClient"/> class.
         /// </summary>
         /// <param name="settings">service settings</param>
         protected BaseServiceClient(BaseServiceSettings settings)
         {
-            Client = new HttpClient();
         }
 
         /// <summary>
-        /// The HTTP client; its default request headers are set by the derived client before each call.
+        /// The HTTP client of the current call flow; its default request headers are set by the derived client before each call.
         /// </summary>
-        protected HttpClient Client { get; }
+        protected HttpClient Client => _client.Value ??= new HttpClient(_handler, false);
     }
 }
