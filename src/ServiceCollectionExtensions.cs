@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using GALREVAN.Dictionary.Banks.Client;
@@ -12,8 +13,9 @@ namespace GALREVAN.Dictionary.Banks.Client
         public static IServiceCollection RegisterBanksClientComponents(this IServiceCollection services, IConfiguration configuration)
         {
 
-            // Null when the "BankServiceSettings" section is missing.
-            var appSettings = configuration.GetSection("BankServiceSettings").Get<BankServiceSettings>();
+            // Registration stops with a clear message when the "BankServiceSettings" section is missing.
+            var appSettings = configuration.GetSection("BankServiceSettings").Get<BankServiceSettings>()
+                ?? throw new InvalidOperationException("The \"BankServiceSettings\" configuration section is missing.");
             
 
             services.AddSingleton(typeof(BankServiceSettings), appSettings);
