@@ -53,8 +53,7 @@ namespace GALREVAN.Dictionary.Banks.Client
         /// <returns></returns>
         public async Task<ResponsePagination<BankResponseModel>> GetBanks(Guid applicationId,[FromQuery]int page = 1,[FromQuery] int size = 20)
         {
-            // The null guard never applies because baseUrl is initialised and never reassigned.
-            var urlToCall = BuildUrl(applicationId, baseUrl ?? "");
+            var urlToCall = BuildUrl(applicationId, baseUrl);
             // Page and size are sent unchecked, so zero or negative values reach the service as
             // given.
             urlToCall += $"?page={page}&size={size}";
@@ -131,7 +130,7 @@ namespace GALREVAN.Dictionary.Banks.Client
         /// <returns></returns>
         public async Task<ResponseObject<BankResponseModel>> CreateBank(Guid applicationId,BankRequestModel model)
         {
-            var urlToCall = BuildUrl(applicationId, baseUrl ?? "");
+            var urlToCall = BuildUrl(applicationId, baseUrl);
 
             BuildHttpClient(applicationId);
 
@@ -268,12 +267,12 @@ namespace GALREVAN.Dictionary.Banks.Client
             if (!string.IsNullOrEmpty(settings.APIKey))
             {
                 // Sent as stored, with no scheme prefix.
-                Client.DefaultRequestHeaders.Add("Authorization", settings.APIKey ?? "");
+                Client.DefaultRequestHeaders.Add("Authorization", settings.APIKey);
                 
             }
             else if (!string.IsNullOrEmpty(settings.BasicAuthKey))
             {
-                Client.DefaultRequestHeaders.Add("Authorization", settings.BasicAuthKey ?? "");
+                Client.DefaultRequestHeaders.Add("Authorization", settings.BasicAuthKey);
             }
             else if (!string.IsNullOrEmpty(settings.PublicKey))
             {
